@@ -32,9 +32,9 @@ public static class Scenes
         GameObject crownPrefab = CrownPrefab();
         GameObject playerPrefab = PlayerPrefab(crownPrefab);
         Engine.Load(camera, Boot(), preview.gameObject, levelManager.gameObject, level,
-            Ground("Ground", new Vector2(2.5f, -0.5f), new Vector2(12, 1), 0),
-            Ground("BlockingPlatform", new Vector2(-2, 1.4f), new Vector2(2, 0.2f), PlatformLayer, BlockingTag),
-            Ground("Platform", new Vector2(7, 1.4f), new Vector2(2, 0.2f), PlatformLayer),
+            Floor(),
+            Ground("BlockingPlatform", new Vector2(-2, 1.5f), new Vector2(2, 0), PlatformLayer, BlockingTag),
+            Ground("Platform", new Vector2(7, 1.5f), new Vector2(2, 0), PlatformLayer),
             Player(playerPrefab, 1, new Color(1, 0, 0), new Vector3(-1, 0)),
             Player(playerPrefab, 2, new Color(0, 0, 1), new Vector3(6, 0)),
             Engine.Copy(crownPrefab, "Crown", new Vector3(2.5f, 3)));
@@ -57,7 +57,7 @@ public static class Scenes
 
         GameObject player = Player(PlayerPrefab(CrownPrefab()), 1, new Color(1, 0, 0), new Vector3(-1, 0));
         player.AddComponent<ScaffoldBuilding>();
-        Engine.Load(camera, Boot(), preview.gameObject, level, Ground("Ground", new Vector2(2.5f, -0.5f), new Vector2(12, 1), 0), player);
+        Engine.Load(camera, Boot(), preview.gameObject, level, Floor(), player);
     }
 
     private static T Add<T>(GameObject go, params (string, object)[] fields) where T : Component => Engine.Set(go.AddComponent<T>(), fields);
@@ -105,6 +105,9 @@ public static class Scenes
         return Add<BlockPreview>(preview, ("blockImage", preview.AddComponent<Image>()));
     }
 
+    /// <summary>The ground under the pyramid, with edges to fall off; it blocks dropping through.</summary>
+    private static GameObject Floor() => Ground("Ground", new Vector2(2.5f, -0.5f), new Vector2(12, 1), 0, BlockingTag);
+
     private static GameObject Ground(string name, Vector2 center, Vector2 size, int layer, string tag = "Untagged")
     {
         GameObject ground = new GameObject(name) { layer = layer, tag = tag };
@@ -113,13 +116,17 @@ public static class Scenes
         return ground;
     }
 
-    /// <summary>A block one cell wide whose bottom sits on its cell, so a player on it stands on the cell above.</summary>
+    /// <summary>
+    /// A block one cell wide whose bottom sits on its cell, so a player on it stands on the cell above. Its
+    /// collider is its top edge, and platforms are edges too: a player rising through one stands on it once
+    /// its feet clear the top.
+    /// </summary>
     private static Block BlockPrefab(string name, Block stone = null, params Vector2Int[] nextCoords)
     {
         GameObject block = new GameObject(name);
         SpriteRenderer renderer = Child(block, "Sprite", new Vector3(0, 0.5f)).AddComponent<SpriteRenderer>();
         block.AddComponent<Animator>();
-        Add<BoxCollider2D>(block, ("offset", new Vector2(0, 0.5f)));
+        Add<BoxCollider2D>(block, ("size", new Vector2(1, 0)), ("offset", new Vector2(0, 1)));
         ParticleSystem smoke = Add<ParticleSystem>(new GameObject("Smoke"), ("duration", 1f));
         return Add<Block>(block, ("blockRenderer", renderer), ("stonePicture", new Sprite()), ("_blockPreview", new Sprite { name = name }),
             ("stoneBlock", stone), ("constructionSmoke", smoke), ("spawnSound", new AudioClip()), ("nextCoords", new List<Vector2Int>(nextCoords)));
@@ -140,7 +147,7 @@ public static class Scenes
     private static GameObject PlayerPrefab(GameObject crownPrefab)
     {
         PlayerSettings settings = Engine.Asset<PlayerSettings>("PlayerSettings",
-            ("_speed", 150f), ("_jumpForce", 6f), ("_groundDistanceRaycast", 0.05f),
+            ("_speed", 150f), ("_jumpForce", 6f), ("_groundDistanceRaycast", 0.05f), ("_timeInSecAfterJumpUpDownBeforeReactivateCollisions", 0.1f),
             ("_groundRaycastLayer", (LayerMask)(1 | 1 << PlatformLayer)), ("_plateformLayer", PlatformLayer),
             ("_isGroundedParam", Parameter("isGrounded")), ("_hSpeedParam", Parameter("hSpeed")),
             ("_vVelocityParam", Parameter("vVelocity")), ("_hOrientationParam", Parameter("hOrientation")),

@@ -93,7 +93,10 @@ namespace UnityEngine
 
         private static (int, int) Pair(int layer1, int layer2) => (System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2));
 
-        /// <summary>The nearest working collider on the mask's layers that the segment meets; an origin inside is a hit at 0.</summary>
+        /// <summary>
+        /// The nearest working collider on the mask's layers that the segment meets, with a contact skin of
+        /// Epsilon; an origin inside is a hit at 0.
+        /// </summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             Vector2 dir = direction.normalized;
@@ -101,8 +104,8 @@ namespace UnityEngine
             foreach (Collider2D collider in Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
             {
                 float enter = 0, exit = distance;
-                if (Slab(origin.x, dir.x, collider.Min.x, collider.Max.x, ref enter, ref exit)
-                    && Slab(origin.y, dir.y, collider.Min.y, collider.Max.y, ref enter, ref exit)
+                if (Slab(origin.x, dir.x, collider.Min.x - Epsilon, collider.Max.x + Epsilon, ref enter, ref exit)
+                    && Slab(origin.y, dir.y, collider.Min.y - Epsilon, collider.Max.y + Epsilon, ref enter, ref exit)
                     && (nearest.collider == null || enter < nearest.distance))
                 {
                     nearest = new RaycastHit2D { collider = collider, distance = enter, point = origin + dir * enter };

@@ -211,6 +211,7 @@ namespace Com.BriroRex.Pyramids
 
             // PlayerController must be assigned before Start. The score image takes the player
             // colour but starts fully transparent until the pop-up animation reveals it.
+            SetPlayerColor();
             pointImage.color = this.PlayerController.PlayerColor;
 
             Color c = pointImage.color;

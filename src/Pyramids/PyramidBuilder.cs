@@ -204,8 +204,7 @@ namespace Com.BriroRex.Pyramids
             // Puts stone blocks along the whole base row without changing the grid state.
             BuildPyramidLine(stoneBlock, grid.MapSize.x, false);
             List<PyramidCell> tempList = pyramidMap[0];
-            // Stops at Count - 1, so the last base brick keeps the EMPTY state.
-            for (int i = 0; i < tempList.Count - 1; i++)
+            for (int i = 0; i < tempList.Count; i++)
             {
                 PyramidCell pCell = tempList[i];
                 pCell.state = BrickState.STONE;
