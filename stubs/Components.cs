@@ -79,7 +79,6 @@ namespace UnityEngine
 
         public bool GetBool(int id) => parameters.TryGetValue(id, out object value) && (bool)value;
         public void SetFloat(int id, float value) => parameters[id] = value;
-        public float GetFloat(int id) => parameters.TryGetValue(id, out object value) ? (float)value : 0;
         public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
         public bool GetTrigger(string name) => GetBool(StringToHash(name));
     }
@@ -112,11 +111,10 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 1;
-        public bool isPlaying;
 
         public MainModule main => new MainModule { duration = duration };
 
-        public void Play() => isPlaying = true;
+        public void Play() { }
 
         public struct MainModule
         {

@@ -86,6 +86,7 @@ public class FightTests
         Runner run = Fresh.Load("game");
         Player2D p1 = Fresh.Player(1);
         Animator looks = Fresh.Get<Animator>(p1, "animator");
+        Assert.Equal(Animator.StringToHash("isAttacking"), p1.PlayerSettings.IsAttacking);
         run.Play("5 Fire1", "6 end");
         Assert.True(looks.GetBool(p1.PlayerSettings.IsAttacking));
         run.Play("25 end");

@@ -52,7 +52,7 @@ public class PyramidTests
         run.Play("0 Horizontal1 1", "55 Horizontal1 0", "60 Horizontal2 -1", "112 Horizontal2 0", "120 Fire1", "122 end");
         Assert.Equal(new Vector3(3, 0).ToString(), Fresh.Blocks("Scaffold").Single().transform.position.ToString());
         Assert.Equal(1, p1.Score);
-        Assert.True(Fresh.Logged("Player1 score: 1"));
+        Assert.True(Fresh.Logged("Player2 score: 0") && Fresh.Logged("Player1 score: 1"));
         Assert.Equal("DoActionStun", Fresh.Mode(p2));
         Assert.Equal("ScaffoldDouble", PreviewSprite().name);
         run.Play("172 end");
