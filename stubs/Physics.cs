@@ -63,7 +63,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
     }
 
     public struct RaycastHit2D
@@ -203,7 +202,7 @@ namespace UnityEngine
                 else
                 {
                     GameObject otherObject = other.attachedRigidbody != null ? other.attachedRigidbody.gameObject : other.gameObject;
-                    Engine.SendMessage(receiver, "OnCollisionEnter2D", new Collision2D { gameObject = otherObject, collider = other });
+                    Engine.SendMessage(receiver, "OnCollisionEnter2D", new Collision2D { gameObject = otherObject });
                 }
             }
         }
