@@ -70,11 +70,9 @@ namespace UnityEngine
             if (value && inScene) Engine.Awaken(this);
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            Component component = (Component)Activator.CreateInstance(type, true);
+            T component = (T)Activator.CreateInstance(typeof(T), true);
             component.gameObject = this;
             components.Add(component);
             if (inScene) Engine.Awaken(this);
