@@ -77,13 +77,13 @@ namespace Com.BriroRex.Pyramids
                 // Each outline reaches a full cell size on either side of the centre.
                 Vector2 topLeftCorner = new Vector2(item.Position.x - CellSize.x, item.Position.y - CellSize.y);
                 Vector2 topRightCorner = new Vector2(item.Position.x + CellSize.x, item.Position.y - CellSize.y);
-                Vector2 BottomLeftCorner = new Vector2(item.Position.x - CellSize.x, item.Position.y + CellSize.y);
-                Vector2 BottomRightCorner = new Vector2(item.Position.x + CellSize.x, item.Position.y + CellSize.y);
+                Vector2 bottomLeftCorner = new Vector2(item.Position.x - CellSize.x, item.Position.y + CellSize.y);
+                Vector2 bottomRightCorner = new Vector2(item.Position.x + CellSize.x, item.Position.y + CellSize.y);
 
                 Debug.DrawLine(topLeftCorner, topRightCorner, Color.red);
-                Debug.DrawLine(topRightCorner, BottomRightCorner, Color.red);
-                Debug.DrawLine(BottomRightCorner, BottomLeftCorner, Color.red);
-                Debug.DrawLine(BottomLeftCorner, topLeftCorner, Color.red);
+                Debug.DrawLine(topRightCorner, bottomRightCorner, Color.red);
+                Debug.DrawLine(bottomRightCorner, bottomLeftCorner, Color.red);
+                Debug.DrawLine(bottomLeftCorner, topLeftCorner, Color.red);
             }
         }
 

@@ -106,7 +106,7 @@ namespace Com.BriroRex.Pyramids
 
         // WEAPON
         private BoxCollider2D weaponCollider;
-        private Vector2 weponOriginLocalPosition;
+        private Vector2 weaponOriginLocalPosition;
         private IEnumerator weaponCoroutineInst;
 
         // CROWN
@@ -177,7 +177,7 @@ namespace Com.BriroRex.Pyramids
 
             weaponCollider = weapon.GetComponent<BoxCollider2D>();
 
-            weponOriginLocalPosition = weapon.transform.localPosition;
+            weaponOriginLocalPosition = weapon.transform.localPosition;
             weapon.SetActive(false);
 
             crownParticles = crownParticlesObj.GetComponent<ParticleSystem>();
@@ -445,27 +445,27 @@ namespace Com.BriroRex.Pyramids
             
             // Offsets mirror the weapon's resting x so the swing ends hitDistance beyond it on
             // either side, e.g. rest 0.3 and hammer 0.7 gives 1.0 or -0.4.
-            float facingRightWeaponMovementZ = hitDistance + weponOriginLocalPosition.x;
-            float facingLeftWeaponMovementZ = hitDistance - weponOriginLocalPosition.x;
+            float facingRightWeaponMovementX = hitDistance + weaponOriginLocalPosition.x;
+            float facingLeftWeaponMovementX = hitDistance - weaponOriginLocalPosition.x;
 
             Vector2 weaponColliderTarget;
 
             if (isFacingRight)
             {
-                weaponColliderTarget = new Vector2(facingRightWeaponMovementZ, weponOriginLocalPosition.y);
+                weaponColliderTarget = new Vector2(facingRightWeaponMovementX, weaponOriginLocalPosition.y);
             }
             else
             {
-                weaponColliderTarget = new Vector2(-facingLeftWeaponMovementZ, weponOriginLocalPosition.y);
+                weaponColliderTarget = new Vector2(-facingLeftWeaponMovementX, weaponOriginLocalPosition.y);
             }
 
-            weaponCoroutineInst = WeaponColliderMovement(weponOriginLocalPosition, weaponColliderTarget, playerSettings.AttackDuration);
+            weaponCoroutineInst = WeaponColliderMovement(weaponOriginLocalPosition, weaponColliderTarget, playerSettings.AttackDuration);
             StartCoroutine(weaponCoroutineInst);
         }
 
         void ResetWeapon()
         {
-            weapon.transform.localPosition = weponOriginLocalPosition;
+            weapon.transform.localPosition = weaponOriginLocalPosition;
             weapon.SetActive(false);
             isAttackMovementPlaying = false;
 

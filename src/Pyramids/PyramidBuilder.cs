@@ -203,12 +203,12 @@ namespace Com.BriroRex.Pyramids
         {
             // Puts stone blocks along the whole base row without changing the grid state.
             BuildPyramidLine(stoneBlock, grid.MapSize.x, false);
-            List<PyramidCell> tempList = pyramidMap[0];
-            for (int i = 0; i < tempList.Count; i++)
+            List<PyramidCell> baseRow = pyramidMap[0];
+            for (int i = 0; i < baseRow.Count; i++)
             {
-                PyramidCell pCell = tempList[i];
+                PyramidCell pCell = baseRow[i];
                 pCell.state = BrickState.STONE;
-                tempList[i] = pCell;
+                baseRow[i] = pCell;
                 bricks[pCell.attachedCell.Coords] = pCell;
             }
 
