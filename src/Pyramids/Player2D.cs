@@ -254,7 +254,7 @@ namespace Com.BriroRex.Pyramids
 
         public virtual void SetModeVoid()
         {
-            DoFixedAction = new System.Action(DoActionVoid);
+            DoFixedAction = DoActionVoid;
         }
 
         void DoActionVoid()
@@ -272,7 +272,7 @@ namespace Com.BriroRex.Pyramids
 
             // While hit, movement input is ignored until horizontal knockback has fully stopped,
             // though attacks still work.
-            DoFixedAction = new System.Action(DoActionHit);
+            DoFixedAction = DoActionHit;
         }
 
         void DoActionHit()
@@ -304,7 +304,7 @@ namespace Com.BriroRex.Pyramids
             if (DoFixedAction != new System.Action(DoActionStun))
                 Invoke("SetModeNormal", playerSettings.ConstructHitDuration);
 
-            DoFixedAction = new System.Action(DoActionStun);
+            DoFixedAction = DoActionStun;
             PlaySfxStun();
         }
 
@@ -314,7 +314,7 @@ namespace Com.BriroRex.Pyramids
 
         public virtual void SetModeNormal()
         {
-            DoFixedAction = new System.Action(DoActionNormal);
+            DoFixedAction = DoActionNormal;
         }
 
         void DoActionNormal()
@@ -409,9 +409,7 @@ namespace Com.BriroRex.Pyramids
             // Only the direction matters here; the length comes from GroundDistanceRaycast.
             Vector2 rayDirection = 2 * Vector2.down;
 
-            RaycastHit2D hit = Physics2D.Raycast(rayOrigin, rayDirection, playerSettings.GroundDistanceRaycast, playerSettings.GroundRaycastLayer.value);
-
-            return hit;
+            return Physics2D.Raycast(rayOrigin, rayDirection, playerSettings.GroundDistanceRaycast, playerSettings.GroundRaycastLayer.value);
 
         }
 

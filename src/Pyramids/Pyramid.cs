@@ -129,13 +129,11 @@ namespace Com.BriroRex.Pyramids
         {
             List<Cell> containedCells = new List<Cell>();
 
-            List<Cell> lineToAppend = new List<Cell>();
-
             // Stacks rows while i < width / 2. A width of 10 gives rows 0..4, and the top row has
             // 2 cells.
             for(int i = 0; i < grid.MapSize.x * 0.5f; i++)
             {
-                lineToAppend = MakeLine(i);
+                List<Cell> lineToAppend = MakeLine(i);
 
                 for (int j = 0; j < lineToAppend.Count;j++)
                 {
@@ -385,16 +383,11 @@ namespace Com.BriroRex.Pyramids
                 yield return new WaitForSeconds(timeOffset);
 
                 // Copies the block that was just placed, so follow-on pieces match their origin.
-                Block blockToPlace = pCell.block;
-                Block placedBlock;
-                PCell pCellToModify;
-                PCell pCellToGetPosition = pCellMap[coord];
-
-                placedBlock = Instantiate(blockToPlace, pCellToGetPosition.gridCell.Position, pCell.block.transform.rotation);
+                Block placedBlock = Instantiate(pCell.block, pCellMap[coord].gridCell.Position, pCell.block.transform.rotation);
                 // Sets the origin coords, not `coord`, on each follow-on block.
                 placedBlock.coords = coords;
                 audio.Play();
-                pCellToModify = pCellMap[coord];
+                PCell pCellToModify = pCellMap[coord];
                 pCellToModify.block = placedBlock;
                 UpdatePyramidCell(pCellToModify);
 
@@ -435,7 +428,7 @@ namespace Com.BriroRex.Pyramids
                 {
                     return false;
                 }
-                else if (pCellMap[(pyramidMap[step][i]).gridCell.Coords + Vector2Int.down].state != PCellState.STONE)
+                else if (pCellMap[pyramidMap[step][i].gridCell.Coords + Vector2Int.down].state != PCellState.STONE)
                 {
                     return false;
                 }
