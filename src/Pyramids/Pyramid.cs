@@ -227,8 +227,8 @@ namespace Com.BriroRex.Pyramids
             }
 
 
-            // Cells are marked STONE right away, before their blocks appear. The row above can
-            // then count as full as soon as its scaffolds are in place.
+            // Each cell's copy is marked STONE here and written back only when its block appears,
+            // so the row above counts as full once the stones beneath it are in place.
             for (int x = 0; x < pyramidMap[step].Count; x++)
             {
                 PCell currentCell = pyramidMap[step][x];

@@ -145,8 +145,8 @@ namespace Com.BriroRex.Pyramids
         }
 
         /// <summary>
-        /// Recursive. Each row starts one cell further in and ends at the same limit, so for width
-        /// 5 the rows cover x 0..4, 1..4, 2..4, 3..4 and 4.
+        /// Recursive. Each row starts one cell further in and ends one cell sooner, so for width 5
+        /// the rows cover x 0..4, 1..3 and 2.
         /// </summary>
         private void SetPyramidCells(int length, int step = 0)
         {
