@@ -73,7 +73,7 @@ public class Runner
     {
         Console.WriteLine($"-- frame {Frame} --");
         foreach (GameObject root in Engine.Roots) Console.WriteLine($"{root.name} {root.transform.position}");
-        foreach (Player2D player in Player2D.playerList.Where(player => player))
+        foreach (Player2D player in Player2D.playerList)
         {
             Console.WriteLine($"{player.name}: score {player.Score}, master {player.IsMaster}");
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Com.BriroRex.Pyramids;
 using UnityEngine;
@@ -30,12 +31,20 @@ public class BuilderTests
         Assert.True(Fresh.Logged("CALL ONLINE BUILD"));
         Assert.Equal(new[] { "Stone(Clone) 1", "Stone(Clone) 2", "Stone(Clone) 3", "Stone(Clone) 4" }, Names("Stone", 0));
         Assert.Empty(Names("Single", 0).Concat(Names("Double", 0)).Concat(Names("Corner", 0)));
+
+        // The top row upgrades too, and has no row above it to check.
+        run.Play("300 Jump1", "360 RightControl", "380 Horizontal1 -1", "397 Horizontal1 0", "405 RightControl", "600 end");
+        Assert.Equal(2, Engine.Logs.Count(line => line.Contains("CALL ONLINE BUILD")));
+        Assert.Equal(2, Names("Stone", 1).Length);
     }
 
     [Fact]
     public void BuildsOverATakenCellOrTheBaseAreRefusedAndAChainBlockWhoseCellIsTakenIsDropped()
     {
-        Runner run = Fresh.Load("builder");
+        // On a reloaded scene, whose first builder is gone, and with a chain that leads off the grid.
+        Fresh.Load("builder");
+        Runner run = Runner.Load("builder");
+        Fresh.Get<List<Block>>(Engine.Find("Level").GetComponent<PyramidBuilder>(), "blockPool")[1].nextCoords.Add(new Vector2Int(5, 0));
         run.Play("0 Horizontal1 1", "54 Horizontal1 0", "58 RightControl", "110 RightControl", "112 end");
         Assert.Equal(new[] { "Double(Clone) 2", "Double(Clone)(Clone) 3" }, Names("Double", 0));
         Assert.Empty(Names("Corner", 0));

@@ -21,10 +21,7 @@ static class Fresh
     public static void Clear()
     {
         Engine.Unload(keptToo: true);
-        Player2D.playerList.Clear();
         SetStatic(typeof(BootMgr), "m_isInstantiated", false);
-        SetStatic(typeof(ScaffoldBuilding), "OnBuild", null);
-        SetStatic(typeof(Block), "OnPlaced", null);
         Engine.Logs.Clear();
     }
 

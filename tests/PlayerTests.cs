@@ -32,6 +32,7 @@ public class PlayerTests
 
         run.Play("241 Horizontal2 -1", "245 Horizontal2 0", "246 Jump2", "330 end");
         Assert.Equal(0, p2.transform.position.y, 3);
+        Assert.Equal(1.5f, p1.transform.position.y, 3);
 
         run.Play("330 Horizontal1 1", "340 end");
         Assert.True(looks.localScale.x > 0);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Com.BriroRex.Pyramids;
 using UnityEngine;
@@ -123,5 +124,18 @@ public class PyramidTests
         Assert.Equal(new[] { 2f, 3 }, Fresh.Blocks("ScaffoldDouble").Select(block => block.transform.position.x));
         Assert.False(Fresh.Logged("Winner"));
         Assert.DoesNotContain(Fresh.Blocks("Stone"), stone => stone.transform.position.y > -1);
+
+        // A follow-on cell off the grid is skipped, and the next scaffold is still drawn.
+        run = Fresh.Load("game");
+        Engine.Find("Level").GetComponent<Pyramid>().Settings.ScaffoldsBlocks[0].nextCoords.Add(new Vector2Int(2, 0));
+        run.Play(Fresh.Lines("build.txt", 110));
+        Assert.Equal("ScaffoldDouble", PreviewSprite().name);
+        Assert.DoesNotContain(Engine.Logs, line => line.Contains("Exception"));
+
+        // A row whose follow-on block is still to appear is not full yet, so its stone comes last.
+        run = Fresh.Load("game");
+        run.Play(Fresh.Lines("build.txt", 430).Where(line => !line.StartsWith("295 ")).ToArray());
+        PCell cell = Fresh.Get<Dictionary<Vector2Int, PCell>>(Engine.Find("Level").GetComponent<Pyramid>(), "pCellMap")[new Vector2Int(2, 1)];
+        Assert.StartsWith("Stone", cell.block.name);
     }
 }

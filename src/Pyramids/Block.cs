@@ -52,13 +52,13 @@ namespace Com.BriroRex.Pyramids
 
         /// <summary>
         /// Offsets in nextCoords are relative to the block just placed. Every block in a chain
-        /// shares one list and consumes its head, so the chain ends when the list is empty. Each
-        /// target cell must exist in the map, or the lookup throws.
+        /// shares one list and consumes its head, so the chain ends when the list is empty or its
+        /// next cell lies off the grid map.
         /// </summary>
         public void PlaceNext(Vector2Int originalCoords)
         {
             coords = originalCoords;
-            if (nextCoords != null && nextCoords.Count > 0)
+            if (nextCoords != null && nextCoords.Count > 0 && GridBuilder.Map.ContainsKey(nextCoords[0] + originalCoords))
             {
                 Vector2Int coords = nextCoords[0] + originalCoords;
                 // The next block is spawned before this block's cell is checked, so the chain goes

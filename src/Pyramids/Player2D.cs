@@ -99,8 +99,7 @@ namespace Com.BriroRex.Pyramids
         private bool isGoingUp = false;
         private bool _isGrounded;
         /// <summary>
-        /// Static and only ever appended to in Awake, so it keeps entries across scene loads for
-        /// the whole session.
+        /// Static; each player joins it in Awake and leaves it in OnDestroy.
         /// </summary>
         public static List<Player2D> playerList = new List<Player2D>();
 
@@ -245,7 +244,7 @@ namespace Com.BriroRex.Pyramids
             }
 
             // Airborne with zero vertical speed and no jump in progress means the player is wedged
-            // in a platform; collisions with the platform layer are dropped briefly to free them.
+            // in a platform; the player's own colliders are switched off briefly to free them.
             if (!IsGrounded && !isGoingUp && !isGoingDown && !isUnblockCoroutineRunning && myRigidbody.velocity.y == 0)
             {
                 StartCoroutine(UnblockPlayer());
@@ -627,11 +626,10 @@ namespace Com.BriroRex.Pyramids
         IEnumerator WeaponColliderMovement(Vector2 origin, Vector2 target, float duration)
         {
             float elapsedTime = 0f;
-            // Advanced by the fixed step each frame, so real swing time depends on frame rate; the
-            // final iteration clamps to the target.
+            // Advanced by the frame time each frame; the final iteration clamps to the target.
             while (elapsedTime <= duration)
             {
-                elapsedTime += Time.fixedDeltaTime;
+                elapsedTime += Time.deltaTime;
                 float normalization = Mathf.Clamp01(elapsedTime / duration);
 
                 weapon.transform.localPosition = Vector2.Lerp(origin, target, normalization);
@@ -659,11 +657,13 @@ namespace Com.BriroRex.Pyramids
         IEnumerator UnblockPlayer()
         {
             isUnblockCoroutineRunning = true;
-            Physics2D.IgnoreLayerCollision(gameObject.layer, playerSettings.PlateformLayer, true);
+            myBoxCollider2D.enabled = false;
+            myCircleCollider2D.enabled = false;
 
             yield return new WaitForSeconds(playerSettings.TimeInSecAfterUnblockBeforeReactivateCollisions);
 
-            Physics2D.IgnoreLayerCollision(gameObject.layer, playerSettings.PlateformLayer, false);
+            myBoxCollider2D.enabled = true;
+            myCircleCollider2D.enabled = true;
             isUnblockCoroutineRunning = false;
 
         }
@@ -701,6 +701,11 @@ namespace Com.BriroRex.Pyramids
         {
             pointImage.sprite = showOne ? onePoint : tenPoints;
             GetComponent<Animator>().SetTrigger("OnShowScore");
+        }
+
+        private void OnDestroy()
+        {
+            playerList.Remove(this);
         }
     }
 }

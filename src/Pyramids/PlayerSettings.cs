@@ -33,7 +33,7 @@ namespace Com.BriroRex.Pyramids
         /// </summary>
         [SerializeField] private string _blockingPlateformLayer = "BlockingPlateform";
         /// <summary>
-        /// Layer index used with Physics2D.IgnoreLayerCollision, not a mask.
+        /// Layer index, not a mask.
         /// </summary>
         [SerializeField] private int _plateformLayer;
         /// <summary>

@@ -248,8 +248,8 @@ namespace Com.BriroRex.Pyramids
 
                 // choose left or right block depending of the coeff
                 pCell.block = Instantiate(
-                    coeff == -1 ? Settings.StoneBlocksLeft[Mathf.FloorToInt(UnityEngine.Random.value * Settings.StoneBlocksLeft.Count)] 
-                    : Settings.StoneBlocksRight[Mathf.FloorToInt(UnityEngine.Random.value * Settings.StoneBlocksRight.Count)],
+                    coeff == -1 ? Settings.StoneBlocksLeft[UnityEngine.Random.Range(0, Settings.StoneBlocksLeft.Count)] 
+                    : Settings.StoneBlocksRight[UnityEngine.Random.Range(0, Settings.StoneBlocksRight.Count)],
                     pCell.gridCell.Position,
                     transform.rotation
                     );
@@ -353,13 +353,12 @@ namespace Com.BriroRex.Pyramids
             Vector2Int refCoords = coords;
             List<Vector2Int> cellsPlaced = new List<Vector2Int>();
             // Follow-on cells are marked SCAFFOLD now, but their blocks appear later. Until then a
-            // row check treats them as already built.
+            // row check does not count them as built.
             for(int i = 0;i< pCell.block.nextCoords.Count;i++)
             {
                 refCoords += pCell.block.nextCoords[i];
-                // Reads GridBuilder.Map directly, so an offset that leads off the grid map fails
-                // at this lookup, before the pyramid check.
-                if (IsFollowBlockPlacable(GridBuilder.Map[refCoords])) 
+                // An offset that leads off the grid map is skipped like any cell outside the pyramid.
+                if (GridBuilder.Map.TryGetValue(refCoords, out Cell refCell) && IsFollowBlockPlacable(refCell)) 
                 {
                     PCell nextPCell = pCellMap[refCoords];
                     nextPCell.state = PCellState.SCAFFOLD;
@@ -384,8 +383,7 @@ namespace Com.BriroRex.Pyramids
 
                 // Copies the block that was just placed, so follow-on pieces match their origin.
                 Block placedBlock = Instantiate(pCell.block, pCellMap[coord].gridCell.Position, pCell.block.transform.rotation);
-                // Sets the origin coords, not `coord`, on each follow-on block.
-                placedBlock.coords = coords;
+                placedBlock.coords = coord;
                 audio.Play();
                 PCell pCellToModify = pCellMap[coord];
                 pCellToModify.block = placedBlock;
@@ -417,14 +415,14 @@ namespace Com.BriroRex.Pyramids
         }
 
         /// <summary>
-        /// A row is full only when every cell is SCAFFOLD and every cell beneath it is already
-        /// STONE.
+        /// A row is full only when every cell is SCAFFOLD with its block in place and every cell
+        /// beneath it is already STONE.
         /// </summary>
         private bool IsLineFull(int step)
         {
             for(int i = 0; i < pyramidMap[step].Count;i++)
             {
-                if (pyramidMap[step][i].state != PCellState.SCAFFOLD)
+                if (pyramidMap[step][i].state != PCellState.SCAFFOLD || pyramidMap[step][i].block == null)
                 {
                     return false;
                 }
@@ -450,9 +448,7 @@ namespace Com.BriroRex.Pyramids
         private void RefreshNextScaffold()
         {
             nextScaffold = Settings.ScaffoldsBlocks[  
-                Mathf.FloorToInt(
-                    UnityEngine.Random.value * Settings.ScaffoldsBlocks.Count
-                    )];
+                UnityEngine.Random.Range(0, Settings.ScaffoldsBlocks.Count)];
 
             preview.UpdateBlockImage(nextScaffold.BlockPreview);
         }

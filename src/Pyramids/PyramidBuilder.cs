@@ -134,7 +134,7 @@ namespace Com.BriroRex.Pyramids
             SetPyramidCells(grid.MapSize.x);
             SetBricks();
             CreateBasis();
-            nextBuildableBlock = blockPool[Mathf.FloorToInt(Random.value * blockPool.Count)];
+            nextBuildableBlock = blockPool[Random.Range(0, blockPool.Count)];
             previewer.UpdateBlockImage(nextBuildableBlock.BlockPreview);
         }
 
@@ -239,7 +239,7 @@ namespace Com.BriroRex.Pyramids
         private void PlaceBlock(Vector2Int coords)
         {
             Block placedBlock = Instantiate(nextBuildableBlock, GridBuilder.Map[coords].Position, scaffoldBlock.transform.rotation);
-            nextBuildableBlock = blockPool[Mathf.FloorToInt(Random.value * blockPool.Count)];
+            nextBuildableBlock = blockPool[Random.Range(0, blockPool.Count)];
             previewer.UpdateBlockImage(nextBuildableBlock.BlockPreview);
             StartCoroutine(placedBlock.PlaceNextDelayed(coords));
         }
@@ -288,10 +288,20 @@ namespace Com.BriroRex.Pyramids
                 offset += 0.1f;
             }
 
-            // Checks the next row at once, even though the upgrades above are still pending.
-            CheckScaffoldLine(step + 1);
+            // Checks the next row at once, even though the upgrades above are still pending. The
+            // top row has none.
+            if (pyramidMap.ContainsKey(step + 1))
+            {
+                CheckScaffoldLine(step + 1);
+            }
             Debug.Log("CALL ONLINE BUILD");
             OnLineBuild?.Invoke(pyramidMap[step]);
+        }
+
+        private void OnDestroy()
+        {
+            ScaffoldBuilding.OnBuild -= ScaffoldBuilding_OnBuild;
+            Block.OnPlaced -= Block_OnPlaced;
         }
     }
 }
